@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -43,11 +44,7 @@ namespace UnityEngine {
     }
 
     public static Object FindObjectOfType(Type type) {
-      foreach(GameObject go in PlayerLoop.objects) {
-        Component found = go.components.Find(c => type.IsInstanceOfType(c));
-        if(found != null) return found;
-      }
-      return null;
+      return PlayerLoop.objects.SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
     }
   }
 
@@ -174,11 +171,8 @@ namespace UnityEngine {
       fresh.Clear();
       foreach(MonoBehaviour behaviour in started) behaviour.Call("Awake");
       foreach(MonoBehaviour behaviour in started) behaviour.Call("Start");
-      foreach(GameObject go in objects.ToArray()) {
-        foreach(Component component in go.components.ToArray()) {
-          if(go.activeSelf && component is MonoBehaviour behaviour) behaviour.Call("Update");
-        }
-      }
+      var active = objects.Where(go => go.activeSelf).SelectMany(go => go.components).OfType<MonoBehaviour>();
+      foreach(MonoBehaviour behaviour in active.ToArray()) behaviour.Call("Update");
       foreach(var entry in waiting.ToArray()) {
         if(entry.frame < frame && Time.time >= entry.wake) {
           waiting.Remove(entry);

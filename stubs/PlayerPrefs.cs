@@ -9,14 +9,8 @@ namespace UnityEngine {
     private const string path = "PlayerPrefs.txt";
 
     private static Dictionary<string, int> Load() {
-      var prefs = new Dictionary<string, int>();
-      if(File.Exists(path)) {
-        foreach(string line in File.ReadAllLines(path)) {
-          string[] pair = line.Split('=');
-          prefs[pair[0]] = int.Parse(pair[1]);
-        }
-      }
-      return prefs;
+      if(!File.Exists(path)) return new Dictionary<string, int>();
+      return File.ReadAllLines(path).Select(line => line.Split('=')).ToDictionary(pair => pair[0], pair => int.Parse(pair[1]));
     }
 
     public static int GetInt(string key, int defaultValue) {
