@@ -91,7 +91,7 @@ public static class Program {
     return transform == null || transform.gameObject.activeSelf && Shown(transform.parent);
   }
 
-  private static bool Shown(string word) {
+  public static bool Shown(string word) {
     GameObject panel = Get<GameObject>(UIController.Instance, buttons[word].panel);
     return Shown(panel.transform.Find("Control_panel").Find(buttons[word].button));
   }

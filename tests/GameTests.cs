@@ -89,9 +89,8 @@ public class GameTests {
     float y = text.transform.position.y, alpha = text.color.a, target = Get<float>(ui, "text_target_pos");
     Ring();
     Tap("cancel");
-    Transform buttons = Panel("panel_call").transform.Find("Control_panel");
     Assert.True(Shown(text.transform));
-    Assert.False(Shown(buttons.Find("Accept")) || Shown(buttons.Find("Cancel")));
+    Assert.False(Shown("accept") || Shown("cancel"));
     Frames((target - y) / Get<float>(ui, "text_move_speed") + 0.5f);
     Assert.True(text.transform.position.y >= target);
     Assert.Equal(alpha - 0.0035f * (text.transform.position.y - y), text.color.a, 0.001f);
