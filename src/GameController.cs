@@ -33,7 +33,9 @@ public class GameController : Singleton<GameController> {
 
   private IEnumerator DoUpdateSounds() {
     // Both loops end only after state leaves CallAccepted, and each checks it just once per pass,
-    // so one more sound or ad can follow a hangup.
+    // so one more sound or ad can follow a hangup. The first sound waits, so that the accept clip on
+    // the same source is heard.
+    yield return new WaitForSeconds(wait_next_sound_time_min);
     while(state == State.CallAccepted) {
       print("Play horror");
       AudioController.Instance.PlayRandomHorror();

@@ -66,14 +66,15 @@ public class GameTests {
     AudioController audio = AudioController.Instance;
     Assert.False(Panel("panel_call").activeSelf);
     Assert.True(Panel("panel_call_dialog").activeSelf);
+    Assert.Same(Get<AudioClip>(audio, "call_accept"), Source("sounds").clip);
+    Frames(2.2f);
     int eligible = Get<int[]>(audio, "horror_inds")[0];
     Assert.Contains(Source("sounds").clip, Get<AudioClip[]>(audio, "horror_effects").Take(eligible));
     Assert.InRange(Source("sounds").pitch, Get<float>(audio, "effects_pitch_min"),
                    Get<float>(audio, "effects_pitch_max"));
-    Frames(2);
     Transform image = Get<Image>(UIController.Instance, "img_momo_dialog").transform;
     Assert.True(image.localScale.x > 0.5f && image.rotation.eulerAngles.z != 0);
-    Frames(Get<float>(GameController.Instance, "wait_ads_time") - 2.2f);
+    Frames(Get<float>(GameController.Instance, "wait_ads_time") - 2.4f);
     Assert.Equal(0, Ads());
     Frames(0.4f);
     Assert.Equal(1, Ads());
@@ -176,9 +177,10 @@ public class GameTests {
     Ring();
     Assert.Equal(Get<Color[]>(UIController.Instance, "bg_color_start").Last(),
                  Get<Color>(UIController.Instance, "cur_bg_color"));
-    // Accepting reads horror_inds and mult_transform at that count, and throws if either is not
-    // clamped.
+    // Accepting reads mult_transform, and the first horror sound horror_inds, at that count; either
+    // throws if not clamped.
     Tap("accept");
+    Frames(2.2f);
   }
 
   [Fact]
