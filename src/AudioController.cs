@@ -100,14 +100,14 @@ public class AudioController : Singleton<AudioController> {
   }
 
   public void PlayRandomHorror() {
-    int x = GameController.Instance.call_num;
+    int cnum = GameController.Instance.call_num;
     // Clamp keeps the index inside horror_inds, so counts past the last entry reuse the last
     // entry.
-    x = Mathf.Clamp(x, 0, horror_inds.Length - 1);
+    cnum = Mathf.Clamp(cnum, 0, horror_inds.Length - 1);
 
-    // Random.Range with ints excludes the upper bound, so horror_inds[x] is how many leading clips
-    // are eligible; a larger call count can unlock more clips.
-    int ind = Random.Range(0, horror_inds[x]);
+    // Random.Range with ints excludes the upper bound, so horror_inds[cnum] is how many leading
+    // clips are eligible; a larger call count can unlock more clips.
+    int ind = Random.Range(0, horror_inds[cnum]);
     PlayHorrorSound(ind);
   }
 

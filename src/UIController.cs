@@ -33,10 +33,10 @@ public class UIController : Singleton<UIController> {
 
   // Use this for initialization
   void Start () {
-    int x = GameController.Instance.call_num;
+    int cnum = GameController.Instance.call_num;
     // Clamp lets call counts past the array reuse its last color.
-    x = Mathf.Clamp(x, 0, bg_color_start.Length - 1);
-    cur_bg_color = bg_color_start[x];
+    cnum = Mathf.Clamp(cnum, 0, bg_color_start.Length - 1);
+    cur_bg_color = bg_color_start[cnum];
   }
 	
 	// Update is called once per frame
